@@ -49,10 +49,6 @@ namespace Subassembly
                 }
                 else //if there isn't a template.tpl, don't try to recreate
                 {
-                    // Without a template the proxy cannot be rebuilt, so the constructor stops
-                    // here and never loads even an existing dll; every Draw or Get call then runs
-                    // on null method fields.
-                    return;
                 }
             }
 

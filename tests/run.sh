@@ -28,5 +28,9 @@ fresh; echo 'not C#' >> "$dir/ProxyDllTemplate.tpl"; touch -r "$dir/$proxy" -d '
 run >/dev/null; code=$?
 [ $code != 0 ] && grep -q 'Failed to compile assembly from source!' "$dir/stderr"; check "a template that does not compile fails the host" $?
 
+fresh; rm "$dir/ProxyDllTemplate.tpl"
+got=$(run); code=$?
+[ "$got" = "$expected" ] && [ $code = 0 ]; check "with no template the existing proxy is loaded" $?
+
 echo "$passed passed, $failed failed"
 [ $failed = 0 ]
