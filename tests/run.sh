@@ -13,18 +13,20 @@ tmp=$(mktemp -d); trap 'rm -rf "$tmp"' EXIT
 copy() { dir=$(mktemp -d -p "$tmp"); cp -r "$out"/. "$dir"; rm -f "$dir/$proxy"*; }
 fresh() { copy; (cd "$dir" && mono Host.exe >/dev/null 2>&1); }
 run() { (cd "$dir" && mono Host.exe 2>"$dir/stderr"); }
+# Dates the template relative to the proxy dll, e.g. '-1 hour'.
+date_template() { touch -r "$dir/$proxy" -d "$1" "$dir/ProxyDllTemplate.tpl"; }
 
 copy
 got=$(run); code=$?
 [ "$got" = "$expected" ] && [ $code = 0 ] && [ -f "$dir/$proxy" ]; check "first run builds the proxy and prints the four lines" $?
 
-fresh; sed -i 's/Print("Draw")/Print("Drawn")/' "$dir/ProxyDllTemplate.tpl"; touch -r "$dir/$proxy" -d '-1 hour' "$dir/ProxyDllTemplate.tpl"
+fresh; sed -i 's/Print("Draw")/Print("Drawn")/' "$dir/ProxyDllTemplate.tpl"; date_template '-1 hour'
 [ "$(run)" = "$expected" ]; check "an older template keeps the proxy" $?
 
-fresh; sed -i 's/Print("Draw")/Print("Drawn")/' "$dir/ProxyDllTemplate.tpl"; touch -r "$dir/$proxy" -d '+1 hour' "$dir/ProxyDllTemplate.tpl"
-[ "$(run)" = "${expected%Draw *}Drawn ${expected##*Draw }" ]; check "a newer template rebuilds the proxy" $?
+fresh; sed -i 's/Print("Draw")/Print("Drawn")/' "$dir/ProxyDllTemplate.tpl"; date_template '+1 hour'
+[ "$(run)" = "${expected/Draw /Drawn }" ]; check "a newer template rebuilds the proxy" $?
 
-fresh; echo 'not C#' >> "$dir/ProxyDllTemplate.tpl"; touch -r "$dir/$proxy" -d '+1 hour' "$dir/ProxyDllTemplate.tpl"
+fresh; echo 'not C#' >> "$dir/ProxyDllTemplate.tpl"; date_template '+1 hour'
 run >/dev/null; code=$?
 [ $code != 0 ] && grep -q 'Failed to compile assembly from source!' "$dir/stderr"; check "a template that does not compile fails the host" $?
 
