@@ -86,8 +86,7 @@ namespace Subassembly
 
         private static void InitializeMethods(string dllFile)
         {
-            // Load or reflection failures are swallowed; the fields then stay null and the failure
-            // only shows up when a public method is called.
+            // Load or reflection failures escape the static constructor with their cause attached.
             try
             {
                 Assembly assembly = Assembly.LoadFrom(dllFile);
@@ -103,8 +102,9 @@ namespace Subassembly
 
                 _subassemblyProxy = Activator.CreateInstance(subassemblyProxyType);
             }
-            catch (Exception)
+            catch (Exception ex)
             {
+                throw new ApplicationException("Failed to load the proxy dll " + dllFile + "!", ex);
             }
         }
 
