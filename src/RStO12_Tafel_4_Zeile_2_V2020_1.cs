@@ -63,12 +63,12 @@ namespace Subassembly
                 newCode = newCode.Replace("%XamlFileName_Proxy%", "03adbe57cc094eedba2c451bf848cf42");
                 newCode = newCode.Replace("%Version_Proxy%", "13.0.1361.0");
 
-                string cdSharpLib = "Microsoft.CSharp.dll";
+                string cSharpLib = "Microsoft.CSharp.dll";
                 string systemLib = "System.dll";
                 var libs = new List<string>();
                 var formLib = "System.Windows.Forms.dll";
                 libs.Add(formLib);
-                libs.Add(cdSharpLib);
+                libs.Add(cSharpLib);
                 libs.Add(systemLib);
                 string[] importedLibraries = libs.ToArray();
 
