@@ -10,7 +10,7 @@ namespace Subassembly
     //The dll is latest from the xml export from Subassembly Composer
     internal class RStO12_Tafel_4_Zeile_2_V2020_1
     {
-        #region Proxy conde
+        #region Proxy code
 
         private static object _subassemblyProxy = null;
         private static MethodInfo _DrawMethod = null;
